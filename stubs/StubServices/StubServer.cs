@@ -59,7 +59,8 @@ namespace StubServices
 
         public static string DataFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(typeof(StubServer).Assembly.Location), "data"); }
+            // CodeBase, not Location: test runners may run a shadow copy elsewhere.
+            get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(StubServer).Assembly.CodeBase).LocalPath), "data"); }
         }
 
         /// <summary>
