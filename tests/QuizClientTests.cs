@@ -100,7 +100,11 @@ namespace Tests
                     forward.Proxy = new WebProxy(stub);
                     forward.Method = "POST";
                     using (var body = forward.GetRequestStream()) { context.Request.InputStream.CopyTo(body); }
-                    string answer = new StreamReader(forward.GetResponse().GetResponseStream()).ReadToEnd();
+                    string answer;
+                    using (WebResponse response = forward.GetResponse())
+                    {
+                        answer = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                    }
                     byte[] bytes = System.Text.Encoding.UTF8.GetBytes(Regex.Replace(answer, "<SessionID>[^<]*</SessionID>", "<SessionID>another</SessionID>"));
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();

@@ -211,7 +211,13 @@ namespace Tests
             Assert.True(Ui.Run(() => _form.Visible));
             Stubs.WaitFor(() => Counted("1001"), "the close counter");
         }
+    }
 
+    /// <summary>
+    /// The rules under the radio's jobs.
+    /// </summary>
+    public class RadioRulesTests
+    {
         [Fact]
         public void ParsersGiveNullForMissingOrBrokenAnswers()
         {

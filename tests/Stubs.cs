@@ -42,11 +42,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Waits up to ten seconds for a condition, then asserts it.
+        /// Waits up to ten seconds, or the seconds given, for a condition, then asserts it.
         /// </summary>
-        public static void WaitFor(Func<bool> condition, string what)
+        public static void WaitFor(Func<bool> condition, string what, int seconds = 10)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            for (int i = 0; i < seconds * 20 && !condition(); i++)
             {
                 Thread.Sleep(50);
             }

@@ -14,7 +14,8 @@ namespace Tests
         private static SyncUtil SignedIn()
         {
             var server = Stubs.Server;
-            var sync = new SyncUtil { ClientId = "client", ClientSecret = "secret", RedirectUri = "https://login.live.com/oauth20_desktop.srf", RefreshTokenString = "refresh" };
+            // Its sign-in window belongs on the UI thread, like every window.
+            SyncUtil sync = Ui.Run(() => new SyncUtil { ClientId = "client", ClientSecret = "secret", RedirectUri = "https://login.live.com/oauth20_desktop.srf", RefreshTokenString = "refresh" });
             Assert.True(sync.RefreshToken());
             return sync;
         }
@@ -24,9 +25,8 @@ namespace Tests
         /// </summary>
         private static void BrowserReaches(SyncUtil sync, string url)
         {
-            var browser = (WebBrowser)typeof(SyncUtil).GetField("_signInBrowser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sync);
-            typeof(WebBrowser).GetMethod("OnDocumentCompleted", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(browser, new object[] { new WebBrowserDocumentCompletedEventArgs(new Uri(url)) });
+            var browser = Ui.Field<WebBrowser>(sync, "_signInBrowser");
+            Ui.Call(browser, "OnDocumentCompleted", new WebBrowserDocumentCompletedEventArgs(new Uri(url)));
         }
 
         [Fact]
@@ -34,15 +34,15 @@ namespace Tests
         {
             var server = Stubs.Server;
             var results = new List<bool>();
-            var sync = new SyncUtil { ClientId = "client", ClientSecret = "secret", RedirectUri = "https://login.live.com/oauth20_desktop.srf" };
+            SyncUtil sync = Ui.Run(() => new SyncUtil { ClientId = "client", ClientSecret = "secret", RedirectUri = "https://login.live.com/oauth20_desktop.srf" });
             sync.SigninComplete += results.Add;
 
-            sync.SignInSkydrive("https://login.live.com/oauth20_authorize.srf?client_id=client&response_type=token&redirect_uri=", SyncUtil.GrantFlowType.Implicit);
+            Ui.Run(() => sync.SignInSkydrive("https://login.live.com/oauth20_authorize.srf?client_id=client&response_type=token&redirect_uri=", SyncUtil.GrantFlowType.Implicit));
             BrowserReaches(sync, "https://login.live.com/oauth20_desktop.srf?lc=1033#access_token=AT123&token_type=bearer&expires_in=3600");
             Assert.Equal("AT123", sync.AccessToken);
             Assert.Equal("3600", sync.ExpireTime);
 
-            sync.SignInSkydrive("https://login.live.com/oauth20_authorize.srf?client_id=client&response_type=code&redirect_uri=", SyncUtil.GrantFlowType.Authorization);
+            Ui.Run(() => sync.SignInSkydrive("https://login.live.com/oauth20_authorize.srf?client_id=client&response_type=code&redirect_uri=", SyncUtil.GrantFlowType.Authorization));
             BrowserReaches(sync, "https://login.live.com/oauth20_desktop.srf?code=C0DE&lc=1033");
             Assert.StartsWith("AT", sync.AccessToken);
             Assert.NotEqual("AT123", sync.AccessToken);
@@ -51,7 +51,7 @@ namespace Tests
 
             BrowserReaches(sync, "https://login.live.com/oauth20_desktop.srf?error=access_denied");
             Assert.Equal(new[] { true, true, false }, results);
-            sync.ReleaseObjects();
+            Ui.Run(() => sync.ReleaseObjects());
         }
 
         [Fact]
