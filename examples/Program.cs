@@ -37,7 +37,7 @@ namespace Examples
             sync.UploadFile(folder, local);
             string fileId = sync.GetIdFromParent(folder, "example-words.txt");
             Console.WriteLine("004 uploaded {0} into {1}; downloaded: {2}", fileId, folder, sync.DownloadFile(fileId, local + ".copy"));
-            Console.WriteLine("004 deleted: {0}; user: {1}", sync.DeleteFile(fileId, "example-words.txt"), sync.GetUserInfo().Data["name"]);
+            Console.WriteLine("004 deleted: {0}; user: {1}", sync.DeleteFile(folder, "example-words.txt"), sync.GetUserInfo().Data["name"]);
 
             // 005: pools, rank data, questions, an oral evaluation and the internal feedback list.
             List<QuestionPool> pools = ClientUtil.GetQuestionPoolList().Data.QuestionPools;

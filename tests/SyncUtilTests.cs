@@ -64,6 +64,11 @@ namespace Tests
             Assert.True(sync.RefreshToken());
             Assert.NotEqual(access, sync.AccessToken);
 
+            string refresh = "RT+" + Guid.NewGuid().ToString("N") + "/=";
+            sync.RefreshTokenString = refresh;
+            Assert.True(sync.RefreshToken());
+            Assert.Contains(Stubs.Server.Received, r => r.Host == "login.live.com" && System.Web.HttpUtility.ParseQueryString(r.BodyText)["refresh_token"] == refresh);
+
             sync.RefreshTokenString = "";
             Assert.Throws<Exception>(() => sync.RefreshToken());
         }
@@ -101,7 +106,8 @@ namespace Tests
         public void FilesAreUploadedDownloadedAndDeleted()
         {
             SyncUtil sync = SignedIn();
-            string folder = (string)sync.CreateFolder(sync.GetTopFolderId(), "Files " + Guid.NewGuid().ToString("N")).Data["id"];
+            string folderName = "Files " + Guid.NewGuid().ToString("N");
+            string folder = (string)sync.CreateFolder(sync.GetTopFolderId(), folderName).Data["id"];
             string local = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(local, "生词 words to sync");
 
@@ -114,8 +120,17 @@ namespace Tests
             Assert.True(sync.DownloadFile(fileId, copy));
             Assert.Equal("生词 words to sync", File.ReadAllText(copy));
 
-            Assert.True(sync.DeleteFile(fileId, Path.GetFileName(local)));
+            string picture = local + ".png";
+            byte[] bytes = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0xFF, 0xD8, 0xC3 };
+            File.WriteAllBytes(picture, bytes);
+            Assert.True(sync.UploadFile(folder, picture).Success);
+            Assert.True(sync.DownloadFile(sync.GetIdFromParent(folder, Path.GetFileName(picture)), picture + ".copy"));
+            Assert.Equal(bytes, File.ReadAllBytes(picture + ".copy"));
+
+            Assert.True(sync.DeleteFile(folder, Path.GetFileName(local)));
             Assert.Equal("", sync.GetIdFromParent(folder, Path.GetFileName(local)));
+            Assert.Equal(folder, sync.GetIdFromParent("", folderName));
+            Assert.False(sync.DeleteFile(folder, Path.GetFileName(local)));
             Assert.Throws<Exception>(() => sync.DownloadFile(fileId, copy));
 
             Assert.False(sync.UploadFile("", local).Success);

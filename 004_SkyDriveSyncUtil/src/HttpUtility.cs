@@ -28,8 +28,8 @@ namespace SkyDriveSyncUtil
             // Every request sends an empty User-Agent header.
             request.UserAgent = string.Empty;
 
-            // Builds key=value pairs joined by '&' in dictionary enumeration order, without URL
-            // encoding. A null or empty dictionary sends the POST with no body.
+            // Builds key=value pairs joined by '&' in dictionary enumeration order, each name and
+            // value URL-encoded. A null or empty dictionary sends the POST with no body.
             if (parameters != null && parameters.Count != 0)
             {
                 StringBuilder buffer = new StringBuilder();
@@ -38,11 +38,11 @@ namespace SkyDriveSyncUtil
                 {
                     if (i == 0)
                     {
-                        buffer.AppendFormat("{0}={1}", key, parameters[key]);
+                        buffer.AppendFormat("{0}={1}", WebUtility.UrlEncode(key), WebUtility.UrlEncode(parameters[key]));
                     }
                     else
                     {
-                        buffer.AppendFormat("&{0}={1}", key, parameters[key]);
+                        buffer.AppendFormat("&{0}={1}", WebUtility.UrlEncode(key), WebUtility.UrlEncode(parameters[key]));
                     }
                     i++;
                 }

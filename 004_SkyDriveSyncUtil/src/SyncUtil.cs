@@ -484,8 +484,8 @@ namespace SkyDriveSyncUtil
         }
 
         /// <summary>
-        /// The DELETE is sent to parentId itself. fileName is used only for the empty check and the
-        /// error message. Only 204 No Content counts as success.
+        /// The file's id is looked up by its name in the parentId folder and the DELETE is sent to
+        /// that id; a name not found there returns false. Only 204 No Content counts as success.
         /// </summary>
         public bool DeleteFile(string parentId, string fileName)
         {
@@ -494,7 +494,13 @@ namespace SkyDriveSyncUtil
                 return false;
             }
 
-            string url = string.Format("https://apis.live.net/v5.0/{1}?access_token={0}", _accessToken, parentId);
+            string fileId = GetIdFromParent(parentId, fileName);
+            if (string.IsNullOrEmpty(fileId))
+            {
+                return false;
+            }
+
+            string url = string.Format("https://apis.live.net/v5.0/{1}?access_token={0}", _accessToken, fileId);
 
             HttpWebResponse response = null;
             try
@@ -560,18 +566,12 @@ namespace SkyDriveSyncUtil
             {
                 try
                 {
-                    string value;
-                    // The body is read as text with the reader's default encoding and written back
-                    // as text. The local file is therefore a decoded and re-encoded copy, not a
-                    // byte-for-byte one.
-                    using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+                    // The body is copied byte for byte, so binary files such as images arrive
+                    // unchanged.
+                    using (Stream body = response.GetResponseStream())
+                    using (FileStream writer = File.Create(localPath))
                     {
-                        value = reader.ReadToEnd();
-                    }
-
-                    using (StreamWriter writer = new StreamWriter(localPath))
-                    {
-                        writer.Write(value);
+                        body.CopyTo(writer);
                     }
                 }
                 catch(Exception ex)
@@ -677,8 +677,8 @@ namespace SkyDriveSyncUtil
             }
 
             // Path.GetFileName strips the directory, e.g. "C:\docs\a.txt" becomes "a.txt". The
-            // name is not URL-escaped.
-            string url = string.Format("https://apis.live.net/v5.0/{1}/files/{2}?access_token={0}", _accessToken, parentId,Path.GetFileName(fileName));
+            // name is URL-escaped, so a '#' or '&' in it stays part of the name.
+            string url = string.Format("https://apis.live.net/v5.0/{1}/files/{2}?access_token={0}", _accessToken, parentId, Uri.EscapeDataString(Path.GetFileName(fileName)));
 
             HttpWebResponse response = null;
             try
@@ -829,8 +829,8 @@ namespace SkyDriveSyncUtil
                     _browserForm.Hide();
                     if (SigninComplete != null)
                     {
-                        //Raise the event
-                        SigninComplete(true);
+                        //Raise the event; it succeeds only when a token is held
+                        SigninComplete(!string.IsNullOrEmpty(_accessToken));
                     }
 
                 }
@@ -866,11 +866,12 @@ namespace SkyDriveSyncUtil
         }
 
         /// <summary>
-        /// Exchanges _code for tokens. On a non-OK status or an unparsable body the fields are left
-        /// unchanged, and the caller still reports success.
+        /// Exchanges _code for tokens. The access token held before is dropped first, so on a non-OK
+        /// status or an unparsable body no token is held and the caller reports failure.
         /// </summary>
         private void GetAccessTokenFromCode()
         {
+            _accessToken = null;
             var contentDic = new Dictionary<string, string>();
             contentDic["client_id"] = _clientId;
             contentDic["redirect_uri"] = _redirectUri;
