@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -32,6 +33,12 @@ namespace Tests
             Assert.Contains(posts, p => p.Contains("{\"a\":\"1\",\"b\":\"2\",\"c\":\"" + marker + "\"}"));
             Assert.All(posts, p => Assert.StartsWith("<ClientInstRequest><CID>", p));
             Assert.DoesNotContain(posts, p => p.Contains("\"batch\""));
+
+            string query = "say \"hi\" C:\\ ]]> " + Guid.NewGuid().ToString("N");
+            logger.Log(SendingType.Immediate, "q", query, "Event.Query");
+            Stubs.WaitFor(() => Posts(query.Substring(query.Length - 32)).Length == 1, "the query's post");
+            string data = Regex.Match(Posts(query.Substring(query.Length - 32))[0], @"<D><!\[CDATA\[(.*?)\]\]></D>").Groups[1].Value;
+            Assert.Equal(query, new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<System.Collections.Generic.Dictionary<string, string>>(data)["q"]);
         }
 
         [Fact]
@@ -79,10 +86,16 @@ namespace Tests
             Assert.Equal(new[] { "<E>new</E>" }, store.RetrieveUnsubmittedEntries(20).Select(e => e.LogContent));
             store.Save();
 
+            string tabbed = "<E>a\tb###c</E>";
+            int kept = store.AddEntry(new LogEntry { LogContent = tabbed, LogDateTime = DateTime.UtcNow });
+            store.Save();
+            File.AppendAllText(Path.Combine(Engkoo.Ehc.Core.SettingHelper.UserApplicationDataFolder, file), "not an entry\r\n");
+
             var reread = new LogDataStorage(file);
             var entries = reread.RetrieveUnsubmittedEntries(20);
-            Assert.Equal(fresh, Assert.Single(entries).Id);
-            Assert.Equal(fresh + 1, reread.AddEntry(new LogEntry { LogContent = "<E>next</E>", LogDateTime = DateTime.UtcNow }));
+            Assert.Equal(new[] { fresh, kept }, entries.Select(e => e.Id).OrderBy(id => id));
+            Assert.Equal(tabbed, entries.Single(e => e.Id == kept).LogContent);
+            Assert.Equal(kept + 1, reread.AddEntry(new LogEntry { LogContent = "<E>next</E>", LogDateTime = DateTime.UtcNow }));
         }
     }
 }

@@ -136,10 +136,10 @@ namespace DraleTo.Instrumentation
         }
 
         /// <summary>
-        /// AppSettings is shared across the process; anything added at runtime is not written to
-        /// disk.
+        /// A writable copy of AppSettings, shared across the process; anything added at runtime is
+        /// not written to disk.
         /// </summary>
-        private static NameValueCollection _settings = ConfigurationManager.AppSettings;
+        private static NameValueCollection _settings = new NameValueCollection(ConfigurationManager.AppSettings);
 
         private string AppUniqueID
         {

@@ -190,6 +190,8 @@ namespace DraleTo.Instrumentation
                 // callback fires, so groups go out one at a time.
                 if (eventsCount == ConfigurationItems.GroupEventMaxCount)
                 {
+                    // A signal left by an earlier post is cleared, so the wait is for this group.
+                    _submitOneLogCompleteEvent.Reset();
                     _submit(idList, sb.ToString());
                     sb.Remove(0, sb.Length);
                     idList.Clear();
@@ -251,13 +253,13 @@ namespace DraleTo.Instrumentation
 
         private string CreateEventXMLPayload(string eventName, Dictionary<string, string> eventDataDict)
         {
-            // Keys and values are put in as they are; quotes or "]]>" in them are not escaped.
+            // Keys and values are JSON-escaped; '>' becomes \u003e, so "]]>" cannot end the CDATA.
             string template = @"<E><T>{0}</T><TS>{1}</TS><D><![CDATA[{2}]]></D></E>";
             StringBuilder d = new StringBuilder();
             d.Append("{");
             foreach (var pair in eventDataDict)
             {
-                d.Append(string.Format("\"{0}\":\"{1}\",", pair.Key, pair.Value));
+                d.Append(string.Format("\"{0}\":\"{1}\",", System.Web.HttpUtility.JavaScriptStringEncode(pair.Key), System.Web.HttpUtility.JavaScriptStringEncode(pair.Value)));
             }
             string sd = d.ToString();
             // Drops the trailing comma, so {a:1} gives {"a":"1"}, and an empty dictionary gives

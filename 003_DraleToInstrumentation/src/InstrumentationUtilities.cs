@@ -63,7 +63,7 @@ namespace DraleTo.Instrumentation
                 request.BeginGetResponse(GetResponseCallBack, state);
                
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 if (PostDataComplete != null)
                 {
@@ -102,7 +102,7 @@ namespace DraleTo.Instrumentation
                     PostDataComplete(state.IdArrystr, request.RequestUri.ToString(), true, "");
                 }
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 if (PostDataComplete != null)
                 {

@@ -12,25 +12,26 @@ namespace DraleTo.Instrumentation
     public class LogEntry
     {
         /// <summary>
-        /// Fields are joined by "###", so content holding "###" splits wrongly when read back.
+        /// Fields are joined by "###"; the content is everything between the url and the last two
+        /// fields, so content holding "###" reads back whole.
         /// </summary>
         readonly string[] _sep ={ "###" };
         public LogEntry(string entryString)
         {
             try
             {
-                // Only FormatException is caught; too few fields throws IndexOutOfRangeException
-                // to the caller.
+                // A field that does not parse, or too few fields, leaves the rest unset, so the
+                // entry reads as expired and is dropped.
                 var splitstr = entryString.Split(_sep, StringSplitOptions.None);
                 Id = Int32.Parse(splitstr[0]);
                 LogUrl = splitstr[1];
-                LogContent = splitstr[2];
-                LogContentHash = Int32.Parse(splitstr[3]);
+                LogContent = string.Join("###", splitstr, 2, splitstr.Length - 4);
+                LogContentHash = Int32.Parse(splitstr[splitstr.Length - 2]);
                 // Parsed with the current culture, as Serialize writes it; a culture change
                 // between runs may fail or misread it.
-                LogDateTime = DateTime.Parse(splitstr[4]);
+                LogDateTime = DateTime.Parse(splitstr[splitstr.Length - 1]);
             }
-            catch (FormatException)
+            catch (Exception)
             {
             }
         }
@@ -210,8 +211,14 @@ namespace DraleTo.Instrumentation
                 string[] lines = File.ReadAllLines(_logFilePath);
                 foreach (string l in lines)
                 {
-                    string[] rowdata = l.Split('\t');
-                    int id = int.Parse(rowdata[0]);
+                    // Split at the first tab only, so a tab in the content stays in the entry; a
+                    // line that is not "id\tentry" is skipped and the others are kept.
+                    string[] rowdata = l.Split(new[] { '\t' }, 2);
+                    int id;
+                    if (rowdata.Length < 2 || !int.TryParse(rowdata[0], out id))
+                    {
+                        continue;
+                    }
                     string entry = rowdata[1];
                     if (!InMemoryLogData.ContainsKey(id))
                     {
@@ -239,9 +246,9 @@ namespace DraleTo.Instrumentation
             }
             catch (Exception)
             {
-                // Any bad line discards the rest and recreates an empty file; the FileStream
-                // returned is left open.
-                File.Create(_logFilePath);
+                // A file that cannot be read is recreated empty; the FileStream returned is
+                // closed at once.
+                File.Create(_logFilePath).Close();
                 _logId = 0;
             }
 
@@ -262,7 +269,9 @@ namespace DraleTo.Instrumentation
 
             try
             {
-                // The file is rewritten from the dictionary without holding _mutex.
+                // The file is rewritten from the dictionary while holding _mutex, so adds and
+                // deletes wait for the write.
+                lock (_mutex)
                 using (var sw = new StreamWriter(File.Create(_logFilePath)))
                 {
                     foreach (var entry in InMemoryLogData)
