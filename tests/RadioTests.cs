@@ -195,6 +195,24 @@ namespace Tests
             Stubs.WaitFor(() => Stubs.BrowserUrls().Contains("http://cn.bing.com/search?q=public+library&intlF=&FORM=BDCN19"), "the keyword search");
             Stubs.WaitFor(() => Stubs.BrowserUrls().Contains("http://feedback.example/dict/feedback/web/?p=pc&v=radio"), "the feedback page");
             Stubs.WaitFor(() => Stubs.BrowserUrls().Contains("http://radio.example/site/news"), "the channel's site");
+
+            // A UserChoice key without a Progid falls back to the http handler, and a URL with a
+            // space reaches the browser as one argument.
+            string choice = @"Software\Microsoft\Windows\Shell\Associations\UrlAssociations\http\UserChoice";
+            bool made = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(choice) == null;
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(choice).Close();
+            try
+            {
+                Ui.Call(_form, "OpenUrlInDefaultBrowser", "http://radio.example/site/news?q=sleep tips");
+            }
+            finally
+            {
+                if (made)
+                {
+                    Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(choice);
+                }
+            }
+            Stubs.WaitFor(() => Stubs.BrowserUrls().Contains("http://radio.example/site/news?q=sleep%20tips"), "the URL as one argument");
         }
 
         [Fact]

@@ -324,6 +324,8 @@ namespace Cn.Ixronor.Broadcast.Winform
             System.Drawing.Graphics g = this.CreateGraphics();
             g.PageUnit = System.Drawing.GraphicsUnit.Pixel;
             System.Drawing.SizeF f = g.MeasureString(timeString, font);
+            g.Dispose();
+            font.Dispose();
             this.lblTime.Location = new System.Drawing.Point(this.player.Location.X + this.player.Width - 10 - f.ToSize().Width, 35);
             this.lblTime.Name = "lblTime";
             this.lblTime.Size = new System.Drawing.Size(0, 13);
