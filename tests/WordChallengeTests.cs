@@ -234,6 +234,8 @@ namespace Tests
             new ExtendedWebBrowser.EventSink(browser).NewWindow3(ref window, ref cancel, 0, "", "http://cn.bing.com/search?q=ticket");
             Assert.True(cancel);
             Stubs.WaitFor(() => Stubs.BrowserUrls().Contains("http://cn.bing.com/search?q=ticket"), "the link in the default browser");
+            new ExtendedWebBrowser.EventSink(browser).NewWindow3(ref window, ref cancel, 0, "", "http://cn.bing.com/search?q=good morning");
+            Stubs.WaitFor(() => Stubs.BrowserUrls().Contains("http://cn.bing.com/search?q=good%20morning"), "the link as one argument");
 
             _dialog.SendFeedbackThread(_dialog, "Q013");
             Assert.Contains(Stubs.Server.Quiz.Feedbacks, f => f.QuestionID == "Q013");
@@ -262,11 +264,16 @@ namespace Tests
             writer.WriteItem("general", "Empty", "now");
             writer.WriteItem("fresh", "k", "v");
             writer.Close();
+            using (var disposed = new IniFileWriter(file, System.Text.Encoding.UTF8))
+            {
+                disposed.WriteItem("fresh", "using", "kept");
+            }
             string[] lines = File.ReadAllLines(file);
             Assert.DoesNotContain(lines, l => l.StartsWith(";") || l.StartsWith("#") || l.Contains("before"));
             reader = new IniFileReader(file);
             Assert.Equal("now", reader.GetStringProperty("general", "Empty"));
             Assert.Equal("v", reader.GetStringProperty("fresh", "k"));
+            Assert.Equal("kept", reader.GetStringProperty("fresh", "using"));
             Assert.Equal("%Root%\\x", reader["general"]["Path"]);
         }
     }

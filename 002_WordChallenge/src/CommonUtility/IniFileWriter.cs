@@ -175,6 +175,18 @@ namespace WordChallenge.CommonUtility
         }
 
         /// <summary>
+        /// Disposing, as a using block does, writes the changes like Close.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Flush();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Every Flush overwrites the file from the in-memory data, and the output order is the
         /// dictionary's enumeration order.
         /// </summary>

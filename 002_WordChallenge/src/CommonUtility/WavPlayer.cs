@@ -32,7 +32,9 @@ namespace WordChallenge.CommonUtility
                 // calling thread.
                 this.waveOut = new WaveOut(WaveCallbackInfo.FunctionCallback());
 
-                this.reader = new WaveFileReader(File.OpenRead(filePath));
+                // The reader opens the file itself, so it closes it again on Dispose or when the
+                // header does not read.
+                this.reader = new WaveFileReader(filePath);
                 // Converts compressed WAV encodings to PCM so WaveOut can play them.
                 WaveStream pcmStream = WaveFormatConversionStream.CreatePcmStream(this.reader);
                 var blockAlignedStream = new BlockAlignReductionStream(pcmStream);
