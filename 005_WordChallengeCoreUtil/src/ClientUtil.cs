@@ -69,7 +69,7 @@ namespace WordChallenge.CoreUtil
 
                 clientId = Guid.NewGuid().ToString();
                 SetClientId(clientId);
-                return "Desktop." + AssemblyVersion + "." + clientId;
+                return "Desktop." + AssemblyVersion + "." + clientId.Replace("-", "");
             }
             catch (Exception)
             {

@@ -35,6 +35,9 @@ namespace WordChallenge.CoreUtil
                 case ErrorType.Success:
                     ErrorMessage = "Success";
                     break;
+                case ErrorType.RequestBodyError:
+                    ErrorMessage = "Request Body Error";
+                    break;
                 case ErrorType.NotSupport:
                     ErrorMessage = "Function not Support";
                     break;
