@@ -253,11 +253,11 @@ namespace SkyDriveSyncUtil
 
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var customerDic = JsonParse(response);
+                var responseDic = JsonParse(response);
 
-                if (customerDic != null)
+                if (responseDic != null)
                 {
-                    folderId = (string)customerDic["id"];
+                    folderId = (string)responseDic["id"];
                 }
             }
 
@@ -273,8 +273,6 @@ namespace SkyDriveSyncUtil
         /// </summary>
         public bool RefreshToken()
         {
-            // The values are sent without URL encoding by CreatePostHttpResponseForToken, so a
-            // secret or token containing & or = would change the form body.
             var contentDic = new Dictionary<string, string>();
             contentDic["client_id"] = _clientId;
             contentDic["redirect_uri"] = _redirectUri;
@@ -299,15 +297,15 @@ namespace SkyDriveSyncUtil
             bool ret = false;
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var customerDic = JsonParse(response);
-                if (customerDic != null)
+                var responseDic = JsonParse(response);
+                if (responseDic != null)
                 {
                     // Reading a missing key from the dictionary throws KeyNotFoundException. A
                     // response without all three fields therefore fails here, not by returning
                     // false.
-                    _expireTime = customerDic["expires_in"].ToString();
-                    _refreshToken = (string)customerDic["refresh_token"];
-                    _accessToken = (string)customerDic["access_token"];
+                    _expireTime = responseDic["expires_in"].ToString();
+                    _refreshToken = (string)responseDic["refresh_token"];
+                    _accessToken = (string)responseDic["access_token"];
 
                     ret = true;
                 }
@@ -420,8 +418,8 @@ namespace SkyDriveSyncUtil
             ResultSet result = null;
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var customerDic = JsonParse(response);
-                result = new ResultSet(true, string.Empty, customerDic);
+                var responseDic = JsonParse(response);
+                result = new ResultSet(true, string.Empty, responseDic);
             }
             else
             {
@@ -470,8 +468,8 @@ namespace SkyDriveSyncUtil
             ResultSet result = null;
             if (response.StatusCode == HttpStatusCode.Created)
             {
-                var customerDic = JsonParse(response);
-                result = new ResultSet(true, string.Empty, customerDic);
+                var responseDic = JsonParse(response);
+                result = new ResultSet(true, string.Empty, responseDic);
             }
             else
             {
@@ -614,10 +612,10 @@ namespace SkyDriveSyncUtil
             string id = string.Empty;
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var customerDic = JsonParse(response);
-                if (customerDic != null)
+                var responseDic = JsonParse(response);
+                if (responseDic != null)
                 {
-                    id = (string)customerDic["id"];
+                    id = (string)responseDic["id"];
                 }
             }
 
@@ -651,8 +649,8 @@ namespace SkyDriveSyncUtil
             ResultSet result = null;
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var customerDic = JsonParse(response);
-                result = new ResultSet(true, string.Empty, customerDic);
+                var responseDic = JsonParse(response);
+                result = new ResultSet(true, string.Empty, responseDic);
             }
             else
             {
@@ -895,12 +893,12 @@ namespace SkyDriveSyncUtil
 
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var customerDic = JsonParse(response);
-                if (customerDic != null)
+                var responseDic = JsonParse(response);
+                if (responseDic != null)
                 {
-                    _expireTime = customerDic["expires_in"].ToString();
-                    _refreshToken = (string)customerDic["refresh_token"];
-                    _accessToken = (string)customerDic["access_token"];
+                    _expireTime = responseDic["expires_in"].ToString();
+                    _refreshToken = (string)responseDic["refresh_token"];
+                    _accessToken = (string)responseDic["access_token"];
                 }
             }
 
